@@ -17,7 +17,7 @@ namespace App
         /// WPF requires the UI thread to be single-threaded apartment.
         /// </summary>
         [STAThread]
-        public static void Start()
+        public static void Main()
         {
             // A later copy fails this check and exits without a window.
             if (InstanceGuard<StartupApplication>.InitializeAsFirstInstance(Unique))

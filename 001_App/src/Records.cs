@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Windows;
 using Newtonsoft.Json;
 using System.Windows.Forms;
-using System.Windows.Interactivity;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 

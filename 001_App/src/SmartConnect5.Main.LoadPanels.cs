@@ -118,6 +118,11 @@ namespace App {
             };
         }
 
+        // Save is enabled only while both boxes hold the same password.
+        private void txtPassword2_TextChanged(object sender, TextChangedEventArgs e) {
+            SaveButton.IsEnabled = PasswordTextBox.Text == ConfirmPasswordTextBox.Text;
+        }
+
         private void btnDiscard_Click(object sender, RoutedEventArgs e) {
             this.Close();
         }

@@ -66,6 +66,22 @@ namespace App {
 
         private string myDescription;
 
+        private void Window_Loaded(object sender, RoutedEventArgs e) {
+            // Load theme, as SetupWindow does
+            string theme = RegistrySettings.GetSetting(StringTable.GetString(3731));
+            LoadTheme(theme == StringTable.GetString(3748) ? StringTable.GetString(3748) : StringTable.GetString(3759));
+
+            BodyText.Text = description;
+            YesButton.Content = yesText;
+            NoButton.Content = noText;
+
+            // An OK window answers with its Yes button alone
+            if (isOkWindow) {
+                NoButton.Visibility = Visibility.Collapsed;
+                ExitButton.Visibility = Visibility.Collapsed;
+            }
+        }
+
         // Yes button
         private void btnYes_Click(object sender, RoutedEventArgs e) {
             try {

@@ -9,6 +9,8 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace App
 {
@@ -79,6 +81,22 @@ namespace App
                 }
             };
             bw.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// FetchAsync hands on the service's JSON object, or else an error's message or its
+        /// failure text.
+        /// </summary>
+        public static bool IsFailure(string response)
+        {
+            try
+            {
+                return JToken.Parse(response).Type != JTokenType.Object;
+            }
+            catch (JsonReaderException)
+            {
+                return true;
+            }
         }
 
         public static NetworkInterface GetActiveInterface(string excludedName)
@@ -327,7 +345,7 @@ namespace App
                 }
         }
 
-        public static void StartProcess(string fileName,
+        public static void StartProcessWithArguments(string fileName,
             string arguments, bool hidden)
         {
             try
