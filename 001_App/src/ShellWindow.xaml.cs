@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace App
 {
@@ -18,9 +19,17 @@ namespace App
 
         private string connectionState = "";
 
+        /// <summary>
+        /// Made when a connection comes up, so that it lists the connection's own interface.
+        /// </summary>
+        private CounterMonitor counterMonitor;
+
+        private readonly DispatcherTimer trafficTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+
         public ShellWindow()
         {
             InitializeComponent();
+            trafficTimer.Tick += (sender, e) => UpdateConnectionPanel();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -38,6 +47,19 @@ namespace App
             LoadLanguageDictionary(selectedLanguage);
             // The password that SetupWindow saved.
             PasswordBox.Password = RegistrySettings.GetSetting(StringTable.GetString(4766));
+        }
+
+        /// <summary>
+        /// The Updater starts the program again with -showDescription "text".
+        /// </summary>
+        private void Window_ContentRendered(object sender, EventArgs e)
+        {
+            string[] args = Environment.GetCommandLineArgs();
+            int index = Array.IndexOf(args, "-showDescription");
+            if (index >= 0 && index + 1 < args.Length)
+            {
+                new ConfirmationWindow(args[index + 1], "", GetResourceText("OK"), Width) { Owner = this }.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -64,6 +86,7 @@ namespace App
         private void OnSignedIn()
         {
             UpdateConnectionPanel();
+            OfferUpdate();
             Records.ServerRecord server = LicenseManager.Services.FirstOrDefault();
             if (server == null)
             {
@@ -92,13 +115,50 @@ namespace App
             }
         }
 
+        /// <summary>
+        /// Offers the update that the service names when its version is newer than this program's.
+        /// </summary>
+        private void OfferUpdate()
+        {
+            LicenseManager.AppInfo info = LicenseManager.App;
+            string version = Convert.ToString(info?.UpdateVersion);
+            if (info == null || string.IsNullOrEmpty(info.UpdateLink) || !SystemHelper.CompareVersion(version))
+            {
+                return;
+            }
+            var confirmWindow = new ConfirmWindow(info.UpdateDesc, GetResourceText("UPDATE"), GetResourceText("LATER")) { Owner = this };
+            confirmWindow.YesAction = () =>
+            {
+                // The Updater replaces the program's files once it has closed.
+                SelfUpdater.SuccessCallback = () => Dispatcher.Invoke(() => Application.Current.Shutdown());
+                SelfUpdater.FailureCallback = () => Dispatcher.Invoke(() =>
+                    new ConfirmationWindow(GetResourceText("UPDATE_FAILED"), "ERROR_ON_EXECUTION", GetResourceText("OK"), Width) { Owner = this }.ShowDialog());
+                SelfUpdater.DownloadUpdate(info.UpdateLink, version, info.UpdateDesc);
+            };
+            confirmWindow.ShowDialog();
+        }
+
         private void OnConnected()
         {
+            Dispatcher.Invoke(() =>
+            {
+                counterMonitor = new CounterMonitor();
+                counterMonitor.BeginTracking();
+                trafficTimer.Start();
+            });
             ShowConnectionState(GetResourceText("CONNECTED"));
         }
 
         private void OnDisconnected()
         {
+            Dispatcher.Invoke(() =>
+            {
+                trafficTimer.Stop();
+                if (counterMonitor != null)
+                {
+                    counterMonitor.StopTracking();
+                }
+            });
             ShowConnectionState(GetResourceText("DISCONNECTED"));
         }
 
@@ -128,6 +188,15 @@ namespace App
                 lines.Add(GetResourceText("CREDITS") + ": " + account.CreditsFormatted);
             }
             lines.Add(connectionState);
+            if (trafficTimer.IsEnabled)
+            {
+                // Each tracked interface's received and sent bytes per second.
+                foreach (CounterSample sample in counterMonitor.Snapshot)
+                {
+                    lines.Add(sample.InstanceName + ": \u2193 " + SystemHelper.FormatBytes((long)sample.FirstRate)
+                        + "/s  \u2191 " + SystemHelper.FormatBytes((long)sample.SecondRate) + "/s");
+                }
+            }
             connectionPanel.Text = string.Join(Environment.NewLine, lines);
         }
 
