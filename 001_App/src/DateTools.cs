@@ -1315,7 +1315,7 @@ namespace App
                             // only when the hundreds digit is not zero.
                             if (pos[1] == '1')
                             {
-                                part = HundredsToWords(pos[0].ToString()) + ((pos[0] != '0') ? " و " : " ") + TensToWords(pos[1] + "" + pos[2]) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
+                                part = HundredsToWords(pos[0].ToString()) + ((pos[0] != '0') ? " و " : "") + TensToWords(pos[1] + "" + pos[2]) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
                             }
                             else
                             {
