@@ -145,8 +145,8 @@ namespace App
                 counterMonitor = new CounterMonitor();
                 counterMonitor.BeginTracking();
                 trafficTimer.Start();
+                ShowConnectionState(GetResourceText("CONNECTED"));
             });
-            ShowConnectionState(GetResourceText("CONNECTED"));
         }
 
         private void OnDisconnected()
@@ -158,8 +158,8 @@ namespace App
                 {
                     counterMonitor.StopTracking();
                 }
+                ShowConnectionState(GetResourceText("DISCONNECTED"));
             });
-            ShowConnectionState(GetResourceText("DISCONNECTED"));
         }
 
         /// <summary>
