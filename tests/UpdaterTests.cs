@@ -40,11 +40,13 @@ namespace Tests
             try { Directory.Delete(root, true); } catch { }
         }
 
-        private int RunUpdater(out string output, params string[] args)
+        private int RunUpdater(out string output, params string[] args) => RunUpdaterFrom(folder, out output, args);
+
+        private int RunUpdaterFrom(string workingDirectory, out string output, params string[] args)
         {
-            var start = new ProcessStartInfo("mono", "Updater.exe " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
+            var start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, "Updater.exe") + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
             {
-                WorkingDirectory = folder,
+                WorkingDirectory = workingDirectory,
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
@@ -72,7 +74,8 @@ namespace Tests
         {
             WriteLauncher();
 
-            var code = RunUpdater(out _, "-update", zipPath, "-fileToLaunch", "app.sh", "-description", "New version");
+            // Started from another folder: app.sh is still looked up beside the Updater.
+            var code = RunUpdaterFrom(root, out _, "-update", zipPath, "-fileToLaunch", "app.sh", "-description", "New version");
 
             Assert.Equal(0, code);
             Assert.Equal("a.txt", File.ReadAllText(Path.Combine(folder, "a.txt")));
@@ -97,6 +100,15 @@ namespace Tests
 
             Assert.Equal(1, RunUpdater(out _, "-update", Path.Combine(root, "missing.zip"), "-fileToLaunch", "app.sh", "-description", "x"));
             Assert.Equal(2, RunUpdater(out _, "-update", zipPath, "-fileToLaunch", "missing.sh", "-description", "x"));
+
+            // A corrupt zip is reported: it is kept and the old app is not started as if updated.
+            var corrupt = Path.Combine(root, "corrupt.zip");
+            File.WriteAllText(corrupt, "not a zip");
+            Assert.Equal(3, RunUpdater(out output, "-update", corrupt, "-fileToLaunch", "app.sh", "-description", "x"));
+            Assert.Contains("Update failed", output);
+            Assert.True(File.Exists(corrupt));
+            Thread.Sleep(500);
+            Assert.False(File.Exists(Path.Combine(folder, "args.txt")));
 
             Assert.False(File.Exists(Path.Combine(folder, "a.txt")));
             Assert.True(File.Exists(zipPath));

@@ -36,7 +36,7 @@ namespace Updater
             {
                 Environment.Exit(1);
             }
-            else if (!File.Exists(fileToLaunch))
+            else if (!File.Exists(execPath + slash + fileToLaunch))
             {
                 Console.WriteLine("File doesn't exists");
                 Environment.Exit(2);
@@ -46,7 +46,7 @@ namespace Updater
                 var result = GetProcessesByPath(Application.StartupPath + slash + fileToLaunch);
                 foreach (var process in result)
                 {
-                    if (!process.HasExited) process.Kill();
+                    if (!process.HasExited) { process.Kill(); process.WaitForExit(); }
                 }
                 try{
                 using (var zip = ZipFile.Read(@filename))
@@ -62,6 +62,8 @@ namespace Updater
                     }
                 }
                 }catch(Exception ex){
+                    Console.WriteLine("Update failed: " + ex.Message);
+                    Environment.Exit(3);
 }
                 try
                 {
@@ -78,7 +80,8 @@ namespace Updater
                 };
                 Process.Start(startInfo);
                 }catch(Exception ex){
-
+                    Console.WriteLine("Could not start " + fileToLaunch + ": " + ex.Message);
+                    Environment.Exit(4);
                 }
             }
         }
@@ -116,7 +119,7 @@ namespace Updater
 
                         if (NativeMethods.Module32First(handle, ref mi))
                         {
-                            if (mi.szExePath == path)
+                            if (string.Equals(mi.szExePath, path, StringComparison.OrdinalIgnoreCase))
                             {
                                 retval.Add(pr);
                             }
