@@ -178,13 +178,13 @@ namespace App
 			case "Farsi":
 				LoadLanguageDictionary("Farsi");
 				selectedLanguage = Localization.LanguageCodes.Farsi;
-				englishRadio.IsChecked = true;
+				farsiRadio.IsChecked = true;
 				checkStatusBox.Visibility = Visibility.Hidden;
 				break;
 			case "English":
 				LoadLanguageDictionary("English");
 				selectedLanguage = Localization.LanguageCodes.English;
-				farsiRadio.IsChecked = true;
+				englishRadio.IsChecked = true;
 				checkStatusBox.Visibility = Visibility.Visible;
 				break;
 			}
@@ -229,8 +229,8 @@ namespace App
 		private void radioLanguageFarsi_Checked(object sender, RoutedEventArgs e)
 		{
 			okButton.IsEnabled = true;
-			selectedLanguage = Localization.LanguageCodes.English;
-			RegistrySettings.SetSetting("vallara_internet_Language", Localization.LanguageCodes.English);
+			selectedLanguage = Localization.LanguageCodes.Farsi;
+			RegistrySettings.SetSetting("vallara_internet_Language", Localization.LanguageCodes.Farsi);
 			ApplyLanguageSelection();
 			checkStatusBox.Visibility = Visibility.Hidden;
 			checkStatusBox.Content = GetResourceText("RESTART_NECESSARY");
@@ -239,8 +239,8 @@ namespace App
 		private void radioLanguageEnglish_Checked(object sender, RoutedEventArgs e)
 		{
 			okButton.IsEnabled = true;
-			selectedLanguage = Localization.LanguageCodes.Farsi;
-			RegistrySettings.SetSetting("vallara_internet_Language", Localization.LanguageCodes.Farsi);
+			selectedLanguage = Localization.LanguageCodes.English;
+			RegistrySettings.SetSetting("vallara_internet_Language", Localization.LanguageCodes.English);
 			ApplyLanguageSelection();
 			checkStatusBox.Visibility = Visibility.Visible;
 			checkStatusBox.Content = GetResourceText("RESTART_NECESSARY");
