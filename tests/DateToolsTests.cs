@@ -26,11 +26,13 @@ namespace Tests
         }
 
         [Fact]
-        public void PersianDate_BadTextParsesAsNow()
+        public void PersianDate_BadTextOrInvalidDayThrows()
         {
-            var parsed = new DateTools.PersianDates.PersianDate().ParseDate("not a date");
+            var persian = new DateTools.PersianDates.PersianDate();
 
-            Assert.InRange(parsed, DateTime.Now.AddMinutes(-1), DateTime.Now);
+            Assert.Throws<FormatException>(() => persian.ParseDate("not a date"));
+            // Mehr, the seventh month, has 30 days.
+            Assert.Throws<FormatException>(() => persian.ParseDate("1402/07/31"));
         }
 
         [Fact]

@@ -209,13 +209,11 @@ namespace App
                 public bool IsLeapYear()
                 {
                     // The year comes from GetYearNumber, so this tests the current Persian year
-                    // and never the date set with SetDate. Only one year in each 33 passes, the
-                    // one where (year - 1) % 33 is 4: 1391 (1390 % 33 = 4) is true and 1392 is
-                    // false.
+                    // and never the date set with SetDate. PersianCalendar decides, so 1391, 1395
+                    // and 1399 are leap years and 1392 is not.
                     int year = Convert.ToInt32(GetYearNumber());
 
-                    //روش تقسیم بر 33
-                    if ((((year - 1) % 33) == 4))
+                    if (new System.Globalization.PersianCalendar().IsLeapYear(year))
                     {
                         return true;
                     }
@@ -233,8 +231,7 @@ namespace App
                 {
                     // Reads the same fixed layout as FormatDate's output, e.g. "1402/07/15", and
                     // returns a valid date at midnight. Any failure (null, short text, non-digits,
-                    // or a day the calendar rejects) returns the current time instead, clock part
-                    // included, rather than midnight.
+                    // or a day the calendar rejects) throws a FormatException to the caller.
                     try
                     {
                         int year = int.Parse(date.Substring(0, 4));
@@ -243,7 +240,7 @@ namespace App
                         System.Globalization.PersianCalendar calendar = new System.Globalization.PersianCalendar();
                         return calendar.ToDateTime(year, month, day, 0, 0, 0, 0);
                     }
-                    catch { return DateTime.Now; }
+                    catch (Exception e) { throw new FormatException("Not a Persian date: " + date, e); }
                 }
 
                 /// <summary>
