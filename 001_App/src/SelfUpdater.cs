@@ -58,17 +58,9 @@ namespace App
             {
             }
             WebClient webClient = new WebClient();
-            try
-            {
-                webClient.DownloadFileAsync(new Uri(completionHandler.DownloadUrl), TempFolder+StringTable.GetString(1935)+System.IO.Path.GetFileName(new Uri(completionHandler.DownloadUrl).AbsolutePath));
-            }
-            catch
-            {
-                FailureCallback();
-                return;
-            }
             webClient.DownloadFileCompleted += delegate(object sender, AsyncCompletedEventArgs e)
             {
+                webClient.Dispose();
                 if (e.Error != null)
                 {
                     FailureCallback();
@@ -118,6 +110,16 @@ namespace App
                     SelfUpdater.ScheduleSuccessNotification();
                 }   
             };
+            try
+            {
+                webClient.DownloadFileAsync(new Uri(completionHandler.DownloadUrl), TempFolder+StringTable.GetString(1935)+System.IO.Path.GetFileName(new Uri(completionHandler.DownloadUrl).AbsolutePath));
+            }
+            catch
+            {
+                webClient.Dispose();
+                FailureCallback();
+                return;
+            }
         }
 
         static void ScheduleSuccessNotification()
