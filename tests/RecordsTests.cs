@@ -21,7 +21,7 @@ namespace Tests
 
             Assert.Equal(new[] { "1" }, loader.FilterByService(Records.ServiceKind.Option1).Select(e => e.ID));
 
-            var groups = Records.EntryLoader.GroupByService(entries).ToList();
+            var groups = Records.EntryLoader.GroupByFlag(entries).ToList();
             Assert.Equal(new[] { "de", "nl" }, groups.Select(g => g.Key));
             Assert.Equal(new[] { "1", "3" }, groups[0].Select(e => e.ID));
         }

@@ -454,7 +454,7 @@ namespace App
                 /// تابع بررسی زمان سرور شمسی
                 /// </summary>
                 /// <returns>True زمان سرور شمسی : False زمان سرور میلادی</returns>
-                public bool IsAmPeriod()
+                public bool IsPersianTimeByColon()
                 {
                     bool Result = true;
                     int byStat = 0;
@@ -488,7 +488,7 @@ namespace App
                 /// تابع بررسی زمان سرور شمسی
                 /// </summary>
                 /// <returns>True زمان سرور شمسی : False زمان سرور میلادی</returns>
-                public bool IsPmPeriod()
+                public bool IsPersianTimeByDash()
                 {
                     bool Result = true;
                     int byStat = 0;
@@ -496,8 +496,8 @@ namespace App
 
                     try
                     {
-                        // Same test as IsAmPeriod, using '-': false only when the first '-' in the
-                        // culture-formatted current time is at index 11.
+                        // Same test as IsPersianTimeByColon, using '-': false only when the first '-'
+                        // in the culture-formatted current time is at index 11.
                         byStat = strTime.IndexOf("-");
                         if ((byStat == 11))
                         {
@@ -518,7 +518,7 @@ namespace App
                 /// تابع بررسی زمان سرور شمسی
                 /// </summary>
                 /// <returns>True زمان سرور شمسی : False زمان سرور میلادی</returns>
-                public bool IsMorningPeriod()
+                public bool IsPersianTimeBySpace()
                 {
                     bool Result = true;
                     int byStat = 0;
@@ -548,7 +548,7 @@ namespace App
                 /// تابع بررسی زمان سرور شمسی
                 /// </summary>
                 /// <returns>True زمان سرور شمسی : False زمان سرور میلادی</returns>
-                public bool IsEveningPeriod()
+                public bool IsPersianTimeBySlash()
                 {
                     bool Result = true;
                     int byStat = 0;
@@ -872,8 +872,8 @@ namespace App
 
             /// <summary>
             /// The time parts behave as in PersianClock, since the hour, minute and second of a
-            /// DateTime do not depend on the calendar. Of the index tests, only IsAmPeriod and
-            /// IsPmPeriod are here.
+            /// DateTime do not depend on the calendar. Of the index tests, only IsPersianTimeByColon
+            /// and IsPersianTimeByDash are here.
             /// </summary>
             public class HijriClock
             {
@@ -998,7 +998,7 @@ namespace App
                 /// تابع بررسی زمان سرور شمسی
                 /// </summary>
                 /// <returns>True زمان سرور شمسی : False زمان سرور میلادی</returns>
-                public bool IsAmPeriod()
+                public bool IsPersianTimeByColon()
                 {
                     bool Result = true;
                     int byStat = 0;
@@ -1007,8 +1007,8 @@ namespace App
                     try
                     {
                         byStat = strTime.IndexOf(":");
-                        // Same index-11 test on the current time text as PersianClock.IsAmPeriod;
-                        // startDate is not used.
+                        // Same index-11 test on the current time text as
+                        // PersianClock.IsPersianTimeByColon; startDate is not used.
                         if ((byStat == 11))
                         {
                             Result = false;
@@ -1028,7 +1028,7 @@ namespace App
                 /// تابع بررسی زمان سرور شمسی
                 /// </summary>
                 /// <returns>True زمان سرور شمسی : False زمان سرور میلادی</returns>
-                public bool IsPmPeriod()
+                public bool IsPersianTimeByDash()
                 {
                     bool Result = true;
                     int byStat = 0;
@@ -1252,7 +1252,7 @@ namespace App
                 string pos = Convert.ToInt64(number.Trim()).ToString();
                 // Scale words by group index. Index 0 is empty, so the units group gets no scale
                 // word, and each later entry is the word for the next group of three digits.
-                string[] sent = { "", "هزار", "میلیون", "میلیارد", "تریلیارد", StringTable.GetString(6641) };
+                string[] scaleWords = { "", "هزار", "میلیون", "میلیارد", "تریلیارد", StringTable.GetString(6641) };
                 // Index into sent for the current group of three digits. It moves on once per
                 // group even when that group is all zeros, which keeps the scale words lined up.
                 // For 1000000 the groups "000" and "000" move it to 2, so the final "1" gets the
@@ -1273,7 +1273,7 @@ namespace App
                         {
                             // The scale word for this group follows the digit word. The " و "
                             // joiner is used only when lower groups have already produced words.
-                            part = OnesToWords(pos) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
+                            part = OnesToWords(pos) + " " + scaleWords[i++] + ((part != "") ? " و " : " ") + part;
                         }
                         else i += 1;
                         number = "";
@@ -1289,11 +1289,11 @@ namespace App
                             // whole. Otherwise it is the tens word, followed by " و " and the ones
                             // word only when the ones digit is not 0.
                             if (pos[0] == '1')
-                                part = TensToWords(pos) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
+                                part = TensToWords(pos) + " " + scaleWords[i++] + ((part != "") ? " و " : " ") + part;
                             else
                             {
                                 part = TensToWords(pos[0].ToString()) + ((pos[1] != '0') ? " و " : " ") +
-                                       OnesToWords(pos[1].ToString()) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
+                                       OnesToWords(pos[1].ToString()) + " " + scaleWords[i++] + ((part != "") ? " و " : " ") + part;
                             }
                         }
                         else i += 1;
@@ -1312,7 +1312,7 @@ namespace App
                             // only when the hundreds digit is not zero.
                             if (pos[1] == '1')
                             {
-                                part = HundredsToWords(pos[0].ToString()) + ((pos[0] != '0') ? " و " : "") + TensToWords(pos[1] + "" + pos[2]) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
+                                part = HundredsToWords(pos[0].ToString()) + ((pos[0] != '0') ? " و " : "") + TensToWords(pos[1] + "" + pos[2]) + " " + scaleWords[i++] + ((part != "") ? " و " : " ") + part;
                             }
                             else
                             {
@@ -1321,7 +1321,7 @@ namespace App
                                 // goes between tens and ones only when both are non-zero. "234"
                                 // gives hundreds, و, tens, و, ones; "200" gives the hundreds word
                                 // alone.
-                                part = HundredsToWords(pos[0].ToString()) + ((pos[0] != '0' && (pos[1] != '0' || pos[2] != '0')) ? " و " : "") + TensToWords(pos[1].ToString()) + ((pos[1] != '0' && pos[2] != '0') ? " و " : "") + OnesToWords(pos[2].ToString()) + " " + sent[i++] + ((part != "") ? " و " : " ") + part;
+                                part = HundredsToWords(pos[0].ToString()) + ((pos[0] != '0' && (pos[1] != '0' || pos[2] != '0')) ? " و " : "") + TensToWords(pos[1].ToString()) + ((pos[1] != '0' && pos[2] != '0') ? " و " : "") + OnesToWords(pos[2].ToString()) + " " + scaleWords[i++] + ((part != "") ? " و " : " ") + part;
                             }
                         }
                         else i += 1;

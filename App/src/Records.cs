@@ -182,7 +182,7 @@ namespace App
 
             }
 
-            public static IEnumerable<IGrouping<string, Records.ServerRecord>> GroupByService(IList<Records.ServerRecord> records)
+            public static IEnumerable<IGrouping<string, Records.ServerRecord>> GroupByFlag(IList<Records.ServerRecord> records)
             {
 
                 // This groups by Flag. Records with a null Flag share one group, and groups follow

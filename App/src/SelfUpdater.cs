@@ -188,7 +188,7 @@ namespace App
             }
         }
 
-        public static void NotifyUser()
+        public static void KillProcesses()
         {
             SystemHelper.KillProcessesByName(StringTable.GetString(2104));
         }

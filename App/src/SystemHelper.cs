@@ -135,11 +135,11 @@ namespace App
             if (string.IsNullOrEmpty(newVersion))
                 return true;
 
-            var asm = Assembly.GetExecutingAssembly().GetName().Version;
+            var currentVersion = Assembly.GetExecutingAssembly().GetName().Version;
 
             try
             {
-                if (asm.CompareTo(Version.Parse(newVersion)) < 0) return true;
+                if (currentVersion.CompareTo(Version.Parse(newVersion)) < 0) return true;
                 return false;
             }
             catch
@@ -373,7 +373,7 @@ namespace App
             SessionManager.Stop();
             NetworkSettings.RestoreDefaults();
             NetworkSettings.ClearOverrides();
-            SelfUpdater.NotifyUser();
+            SelfUpdater.KillProcesses();
             BatchFileWriter.OpenTarget();
             VpnConnector.VpnDialer.DisconnectActive();
             VpnConnector.PreSharedKeyVpnDialer.DisconnectActive();

@@ -358,10 +358,10 @@ namespace App
             {
                 try
                 {
-                    var connections = RasConnection.GetActiveConnections().Where(c => c.EntryName == EntryName).FirstOrDefault();
-                    if (connections != null)
+                    var connection = RasConnection.GetActiveConnections().Where(c => c.EntryName == EntryName).FirstOrDefault();
+                    if (connection != null)
                     {
-                        connections.HangUp();
+                        connection.HangUp();
                     }
                 }
                 catch { }
