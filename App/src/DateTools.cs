@@ -182,12 +182,10 @@ namespace App
                 /// </summary>
                 public int GetMonthNumber()
                 {
-                    string value;
                     System.Globalization.PersianCalendar calendar = new System.Globalization.PersianCalendar();
                     // Before SetDate is called, startDate is DateTime.MinValue, which lies before
                     // PersianCalendar's supported range, and the exception is not caught here.
-                    value = calendar.GetMonth(startDate).ToString();
-                    return Convert.ToInt32(value);
+                    return calendar.GetMonth(startDate);
                 }
 
                 /// <summary>
@@ -195,12 +193,10 @@ namespace App
                 /// </summary>
                 public int GetYearNumber()
                 {
-                    string value;
                     System.Globalization.PersianCalendar calendar = new System.Globalization.PersianCalendar();
                     // Reads the system clock, not startDate, so SetDate has no effect on this
                     // value.
-                    value = calendar.GetYear(System.DateTime.Now).ToString();
-                    return Convert.ToInt32(value);
+                    return calendar.GetYear(System.DateTime.Now);
                 }
 
                 /// <summary>
@@ -211,7 +207,7 @@ namespace App
                     // The year comes from GetYearNumber, so this tests the current Persian year
                     // and never the date set with SetDate. PersianCalendar decides, so 1391, 1395
                     // and 1399 are leap years and 1392 is not.
-                    int year = Convert.ToInt32(GetYearNumber());
+                    int year = GetYearNumber();
 
                     if (new System.Globalization.PersianCalendar().IsLeapYear(year))
                     {
@@ -768,10 +764,8 @@ namespace App
                 /// </summary>
                 public int GetMonthNumber()
                 {
-                    string value;
                     System.Globalization.HijriCalendar calendar = new System.Globalization.HijriCalendar();
-                    value = calendar.GetMonth(startDate).ToString();
-                    return Convert.ToInt32(value);
+                    return calendar.GetMonth(startDate);
                 }
 
                 /// <summary>
@@ -780,10 +774,8 @@ namespace App
                 /// </summary>
                 public int GetYearNumber()
                 {
-                    string value;
                     System.Globalization.HijriCalendar calendar = new System.Globalization.HijriCalendar();
-                    value = calendar.GetYear(startDate).ToString();
-                    return Convert.ToInt32(value);
+                    return calendar.GetYear(startDate);
                 }
 
                 /// <summary>

@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.Timers;
 
@@ -126,8 +127,8 @@ namespace App
 
         private Timer timer;
 
-        private global::System.Collections.ArrayList allSamples;
-        private global::System.Collections.ArrayList trackedSamples;
+        private ArrayList allSamples;
+        private ArrayList trackedSamples;
 
         #endregion
 
@@ -135,8 +136,8 @@ namespace App
 
         public CounterMonitor()
         {
-            allSamples = new global::System.Collections.ArrayList();
-            trackedSamples = new global::System.Collections.ArrayList();
+            allSamples = new ArrayList();
+            trackedSamples = new ArrayList();
 
             LoadCounters();
 
@@ -171,7 +172,7 @@ namespace App
                     instanceName
                     );
 
-                int index2 = allSamples.Add(info); // keep an index of all counters
+                allSamples.Add(info);
             }
         }
 
@@ -213,7 +214,7 @@ namespace App
                     // not added twice and keeps its running interval.
                     if ((trackedSamples.Contains(data) ? 1 : 0) == EmbeddedData.ReadInt32(128))
                     {
-                        int index = trackedSamples.Add(data);
+                        trackedSamples.Add(data);
                         data.CapturePrevious();
                     }
                 }
@@ -226,7 +227,7 @@ namespace App
             if ((trackedSamples.Contains(sample) ? 1 : 0) ==
                 EmbeddedData.ReadInt32(136))
             {
-                int index = trackedSamples.Add(sample);
+                trackedSamples.Add(sample);
                 sample.CapturePrevious();
             }
             timer.Enabled = EmbeddedData.ReadInt32(140) != 0;

@@ -177,8 +177,7 @@ namespace App
 
                 // Service is compared to the enum member name, exactly and case-sensitively, so a
                 // null Service never matches. The result is a new list.
-                IList<Records.ServerRecord> res = entries.Where(p => p.Service == service.ToString()).ToList();
-                return res;
+                return entries.Where(p => p.Service == service.ToString()).ToList();
 
             }
 
@@ -188,8 +187,7 @@ namespace App
                 // This groups by Flag. Records with a null Flag share one group, and groups follow
                 // first appearance. Evaluation is deferred, so later changes to records show up
                 // when enumerated.
-                IEnumerable<IGrouping<string, Records.ServerRecord>> result = records.GroupBy(x => x.Flag);
-                return result;
+                return records.GroupBy(x => x.Flag);
 
 
             }

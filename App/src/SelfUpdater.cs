@@ -45,10 +45,6 @@ namespace App
 
         public static void DownloadUpdate(string downloadUrl, string firstValue, string secondValue)
         {
-            var completionHandler = new
-            {
-                DownloadUrl = downloadUrl
-            };
             WriteUpdateInfo(firstValue, secondValue);
             try
             {
@@ -70,7 +66,7 @@ namespace App
                     string fileName;
                     try
                     {
-                        fileName = System.IO.Path.GetFileName(new Uri(completionHandler.DownloadUrl).AbsolutePath);
+                        fileName = System.IO.Path.GetFileName(new Uri(downloadUrl).AbsolutePath);
                     }
                     catch
                     {
@@ -112,7 +108,7 @@ namespace App
             };
             try
             {
-                webClient.DownloadFileAsync(new Uri(completionHandler.DownloadUrl), TempFolder+StringTable.GetString(1935)+System.IO.Path.GetFileName(new Uri(completionHandler.DownloadUrl).AbsolutePath));
+                webClient.DownloadFileAsync(new Uri(downloadUrl), TempFolder+StringTable.GetString(1935)+System.IO.Path.GetFileName(new Uri(downloadUrl).AbsolutePath));
             }
             catch
             {
@@ -124,19 +120,16 @@ namespace App
 
         static void ScheduleSuccessNotification()
         {
-            var workerHolder = new
-            {
-                Worker = new BackgroundWorker()
-            };
-            workerHolder.Worker.DoWork += delegate(object sender, System.ComponentModel.DoWorkEventArgs e)
+            BackgroundWorker worker = new BackgroundWorker();
+            worker.DoWork += delegate(object sender, DoWorkEventArgs e)
             {
                 Thread.Sleep(EmbeddedData.ReadInt32(3992));
             };
-            workerHolder.Worker.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
+            worker.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
             {
                 SuccessCallback();
             };
-            workerHolder.Worker.RunWorkerAsync();
+            worker.RunWorkerAsync();
         }
 
         static bool IsRuntimeInstalled()
@@ -152,7 +145,7 @@ namespace App
                     RedirectStandardOutput = EmbeddedData.ReadInt32(844)!= 0
                 }
             };
-            bool started = process.Start();
+            process.Start();
             if (process.StandardOutput.ReadToEnd().Contains(StringTable.GetString(1952)))
                 return EmbeddedData.ReadInt32(848)!= 0;
             else

@@ -68,9 +68,7 @@ namespace App
                     request.Accept = StringTable.GetString(7868);
                     request.Proxy = null;
                     request.Timeout = requestTimeout;
-                    var encode = Encoding.UTF8;
-
-                    using (var reader = new StreamReader(request.GetResponse().GetResponseStream(), encode))
+                    using (var reader = new StreamReader(request.GetResponse().GetResponseStream(), Encoding.UTF8))
                     {
                         re.Result = reader.ReadToEnd();
                     }
@@ -323,7 +321,7 @@ namespace App
                     WindowStyle = (ProcessWindowStyle)EmbeddedData.ReadInt32(1488),
                     UseShellExecute = EmbeddedData.ReadInt32(1492) != 0
                 };
-                var p = Process.Start(processInfo);
+                Process.Start(processInfo);
             }
             catch
             {
@@ -358,7 +356,7 @@ namespace App
                     WindowStyle = (ProcessWindowStyle)EmbeddedData.ReadInt32(1508),
                     UseShellExecute = EmbeddedData.ReadInt32(1512) != 0
                 };
-                var p = Process.Start(processInfo);
+                Process.Start(processInfo);
             }
             catch
             {
@@ -465,8 +463,7 @@ namespace App
                     using (var p = Process.Start(start))
                     using (var s = p.StandardOutput)
                     {
-                        var output = s.ReadToEnd();
-                        result += output;
+                        result += s.ReadToEnd();
                     }
                 };
             bw.RunWorkerCompleted +=

@@ -283,7 +283,7 @@ namespace App
                 entry.Options.UsePreSharedKey = true;
                 // The entry must be saved to the phone book before its pre-shared key can be
                 // stored against it.
-                bool updateResult = entry.Update();
+                entry.Update();
                 // Rewrite the key on each connect, so a newly created entry and an existing one
                 // both dial with the same key.
                 entry.UpdateCredentials(RasPreSharedKey.Server, StringTable.GetString(7656));

@@ -7,7 +7,6 @@ using Ionic.Zip;
 using Microsoft.Win32.SafeHandles;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Microsoft.Win32.SafeHandles;
 
 namespace Updater
 {
@@ -43,7 +42,7 @@ namespace Updater
             }
             else
             {
-                var result = GetProcessesByPath(Application.StartupPath + slash + fileToLaunch);
+                var result = GetProcessesByPath(execPath + slash + fileToLaunch);
                 foreach (var process in result)
                 {
                     if (!process.HasExited) { process.Kill(); process.WaitForExit(); }
@@ -75,7 +74,7 @@ namespace Updater
                 {
                 ProcessStartInfo startInfo = new ProcessStartInfo
                 {
-                    FileName = Application.StartupPath + slash + fileToLaunch,
+                    FileName = execPath + slash + fileToLaunch,
                     Arguments = @"-showDescription ""description""".Replace("description", EscapeArgument(description)),
                 };
                 Process.Start(startInfo);
