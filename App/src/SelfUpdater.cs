@@ -33,7 +33,7 @@ namespace App
         {
             try
             {
-                File.Delete(TempFolder+StringTable.GetString(1881));
+                File.Delete(StatusFilePath);
             }
             catch
             {
@@ -48,7 +48,7 @@ namespace App
             WriteUpdateInfo(firstValue, secondValue);
             try
             {
-                File.Delete(TempFolder+StringTable.GetString(1881));
+                File.Delete(StatusFilePath);
             }
             catch
             {
@@ -146,7 +146,7 @@ namespace App
                 }
             };
             process.Start();
-            if (process.StandardOutput.ReadToEnd().Contains(StringTable.GetString(1952)))
+            if (process.StandardOutput.ReadToEnd().Contains(SuccessMarker))
                 return EmbeddedData.ReadInt32(848)!= 0;
             else
                 return EmbeddedData.ReadInt32(852)!= 0;
